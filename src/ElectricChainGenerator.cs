@@ -166,7 +166,7 @@ public class ElectricChainGenerator : MonoBehaviour {
         for (int row = 0; row < height; ++row) {
             for (int col = 0; col < width; ++col) {
                 var tile = model.GetState(row, col);
-                if (tile.type == ElectricChainModel.TileType.NONE)
+                if (tile.type == ElectricChainModel.TileType.Empty)
                     continue;
                 var pos = basePosition + Vector3.right * dx * (col + 0.5f) + Vector3.down * dy * (row + 0.5f);
                 var button = Instantiate(buttonPrefab, pos, Quaternion.identity, transform);
@@ -180,7 +180,7 @@ public class ElectricChainGenerator : MonoBehaviour {
         float exitHeight = exitPrefab.GetComponent<Image>().rectTransform.rect.height;
         for (int i = 0; i < width; ++i) {
             // Row -1 is used here as the row of exits.
-            if (model.GetState(-1, i).type == ElectricChainModel.TileType.NONE)
+            if (model.GetState(-1, i).type == ElectricChainModel.TileType.Empty)
                 continue;
             var pos = basePosition + Vector3.right * dx * (i + 0.5f) + Vector3.up * exitHeight * 0.5f;
             var exit = Instantiate(exitPrefab, pos, Quaternion.identity, transform);

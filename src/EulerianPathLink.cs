@@ -31,8 +31,8 @@ public class EulerianPathLink : MonoBehaviour {
     public void SetSelected(bool isSelected) {
         var gradient = new Gradient();
         gradient.colorKeys = isSelected ? 
-            new[] { new GradientColorKey(colorNotSelected, 0.6f), new GradientColorKey(colorNotSelected, 1f) } :
-            new[] { new GradientColorKey(colorSelectedStarting, 0.6f), new GradientColorKey(colorSelectedEnding, 1f) };
+            new[] { new GradientColorKey(colorSelectedStarting, 0.6f), new GradientColorKey(colorSelectedEnding, 1f) } :
+            new[] { new GradientColorKey(colorNotSelected, 0.6f), new GradientColorKey(colorNotSelected, 1f) };
         lineRenderer.colorGradient = gradient;
         lineRenderer.widthMultiplier = isSelected ? lineSelectedWidthMultiplier : lineNotSelectedWidthMultiplier;
     }
