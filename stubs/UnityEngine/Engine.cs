@@ -128,7 +128,7 @@ namespace UnityEngine {
             foreach (var child in go.transform.children.ToList()) Refresh(child.gameObject);
         }
 
-        public static void Send(Component target, string message, params object[] args) {
+        internal static void Send(Component target, string message, params object[] args) {
             var key = (target.GetType(), message);
             if (!methods.TryGetValue(key, out var method)) {
                 for (var type = key.Item1; method == null && type != null; type = type.BaseType)
