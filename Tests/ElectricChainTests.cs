@@ -92,9 +92,10 @@ public class ElectricChainTests : GameTest {
     }
 
     [Fact]
-    public void LevelFileWithAWrongSizeOrRowGivesNoModel() {
+    public void MissingLevelFileOrAWrongSizeOrRowGivesNoModel() {
         Load(0);
         var generator = Find<ElectricChainGenerator>("ElectricChain");
+        Assert.Null(generator.LoadLevelFromFile(5, out _));
         Assert.Null(generator.LoadLevelFromFile(90, out _));
         Assert.Null(generator.LoadLevelFromFile(91, out _));
         Assert.NotNull(generator.LoadLevelFromFile(1, out var steps));

@@ -33,7 +33,7 @@ public class ElectricChainGenerator : MonoBehaviour {
         }
         // A missing resource for this index leaves file null.
         var file = Resources.Load<TextAsset>(levelFileName + levelIndex);
-        return ParseModel(file.text, out steps);
+        return file == null ? null : ParseModel(file.text, out steps);
     }
 
     /// <summary>

@@ -69,9 +69,7 @@ namespace Common
 
         private Vector3 GetPosition(int index)
         {
-            // Integer division: with 13 owls, 360/13 = 27, so the spacing is 27° rather than 27.7°
-            // and a gap is left before slot 0.
-            var angle = 360 / totalOwlCount * index;
+            var angle = 360f / totalOwlCount * index;
 
             Vector3 positon;
             // Sin for x and cos for y place slot 0 straight above the centre, with later slots
