@@ -55,10 +55,10 @@ namespace Common
             Vector3 pos = Camera.main.WorldToScreenPoint(transform.position);
             Vector3 dir = Input.mousePosition - pos;
             float currentAngle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
-            float finalAngel = currentAngle - baseAngle;
+            float finalAngle = currentAngle - baseAngle;
 
 
-            transform.rotation = Quaternion.AngleAxis(finalAngel, Vector3.forward);
+            transform.rotation = Quaternion.AngleAxis(finalAngle, Vector3.forward);
 
             foreach (var button in buttons)
             {
@@ -71,14 +71,14 @@ namespace Common
         {
             var angle = 360f / totalOwlCount * index;
 
-            Vector3 positon;
+            Vector3 position;
             // Sin for x and cos for y place slot 0 straight above the centre, with later slots
             // going clockwise at radius 550.
-            positon.x = gameObject.transform.position.x + 550 * Mathf.Sin(angle * Mathf.Deg2Rad);
-            positon.y = gameObject.transform.position.y + 550 * Mathf.Cos(angle * Mathf.Deg2Rad);
-            positon.z = gameObject.transform.position.z;
+            position.x = gameObject.transform.position.x + 550 * Mathf.Sin(angle * Mathf.Deg2Rad);
+            position.y = gameObject.transform.position.y + 550 * Mathf.Cos(angle * Mathf.Deg2Rad);
+            position.z = gameObject.transform.position.z;
 
-            return positon;
+            return position;
         }
 
         private void GenerateWheel()
