@@ -138,8 +138,7 @@ public class ElectricChainGenerator : MonoBehaviour {
             if (!(step.Length >= 2 && step.Length <= 3)) {
                 return null;
             }
-            TutorialStep tmp;
-            tmp = new TutorialStep();
+            TutorialStep tmp = new TutorialStep();
             if (!int.TryParse(step[0], out tmp.row) || !int.TryParse(step[1], out tmp.col)) {
                 return null;
             }

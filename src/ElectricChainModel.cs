@@ -207,7 +207,7 @@ public class ElectricChainModel {
             int col = index & 0xFF;
             int directions = states[row, col].directions;
             for (int dir = 0; dir < 4; ++dir) {
-                Direction direction = (Direction) (byte)(1 << dir);
+                Direction direction = (Direction) (1 << dir);
                 if ((directions & (byte) direction) == 0) { 
                     continue;
                 }
